@@ -1,0 +1,77 @@
+// Stand-in for iTween: each tween is a component on the engine stand-in's clock. After "delay" it
+// sends onstart, moves the named values linearly to their target over "time" (ease types are not
+// modelled; punch and shake end where they began), then sends oncomplete. "looptype" loop never
+// completes. Callbacks go to their target object (default: the tweened one) and need no receiver.
+using System;
+using System.Collections;
+using UnityEngine;
+
+public class iTween : MonoBehaviour
+{
+    public enum EaseType { linear, easeOutBack, easeOutQuart }
+
+    Hashtable args;
+    string kind;
+    float begin, delay, time;
+    bool running;
+    Vector3 from, to;
+
+    public static Hashtable Hash(params object[] args)
+    {
+        var hash = new Hashtable();
+        for (int i = 0; i < args.Length; i += 2) hash[args[i]] = args[i + 1];
+        return hash;
+    }
+
+    public static void MoveTo(GameObject target, Hashtable args) => Launch(target, "move", args);
+    public static void RotateTo(GameObject target, Hashtable args) => Launch(target, "rotate", args);
+    public static void ScaleTo(GameObject target, Hashtable args) => Launch(target, "scale", args);
+    public static void PunchScale(GameObject target, Hashtable args) => Launch(target, "punch", args);
+    public static void ShakePosition(GameObject target, Hashtable args) => Launch(target, "shake", args);
+
+    static void Launch(GameObject target, string kind, Hashtable args)
+    {
+        var tween = target.AddComponent<iTween>();
+        tween.kind = kind;
+        tween.args = args;
+        tween.begin = Time.time;
+        tween.delay = Get(args, "delay", 0f);
+        tween.time = Get(args, "time", 1f);
+    }
+
+    static float Get(Hashtable args, string key, float fallback) => args.ContainsKey(key) ? Convert.ToSingle(args[key]) : fallback;
+
+    void Update()
+    {
+        float elapsed = Time.time - begin - delay;
+        if (elapsed < 0) return;
+        if (!running)
+        {
+            running = true;
+            Notify("onstart");
+            from = Value();
+            to = kind == "punch" || kind == "shake" ? from
+                : args["scale"] is Vector3 scale ? scale
+                : new Vector3(Get(args, "x", from.x), Get(args, "y", from.y), Get(args, "z", from.z));
+        }
+        float progress = time > 0 ? Math.Min(1f, elapsed / time) : 1f;
+        Set(from + (to - from) * progress);
+        if (progress < 1f || (args["looptype"] as string) == "loop") return;
+        Destroy(this);
+        Notify("oncomplete");
+    }
+
+    Vector3 Value() => kind == "rotate" ? transform.eulerAngles : kind == "move" || kind == "shake" ? transform.position : transform.localScale;
+
+    void Set(Vector3 value)
+    {
+        if (kind == "rotate") transform.eulerAngles = value;
+        else if (kind == "move" || kind == "shake") transform.position = value;
+        else transform.localScale = value;
+    }
+
+    void Notify(string callback)
+    {
+        if (args[callback] is string method) ((args[callback + "target"] as GameObject) ?? gameObject).SendMessage(method);
+    }
+}
