@@ -17,8 +17,14 @@ public static class Program
         {
             if (line == "") continue;
             Console.WriteLine("> " + line);
-            foreach (var g in Engine.Objects.ToArray()) if (g.activeInHierarchy) g.SendMessage(line);
+            Tap(line);
         }
+    }
+
+    /// <summary>Sends the message to the scene's active objects, as a tapped button does.</summary>
+    public static void Tap(string message)
+    {
+        foreach (var g in Engine.Objects.ToArray()) if (g.activeInHierarchy) g.SendMessage(message);
     }
 
     public static void Register()

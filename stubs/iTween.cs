@@ -49,25 +49,24 @@ public class iTween : MonoBehaviour
         {
             running = true;
             Notify("onstart");
-            from = Value();
+            from = Tweened();
             to = kind == "punch" || kind == "shake" ? from
                 : args["scale"] is Vector3 scale ? scale
                 : new Vector3(Get(args, "x", from.x), Get(args, "y", from.y), Get(args, "z", from.z));
         }
         float progress = time > 0 ? Math.Min(1f, elapsed / time) : 1f;
-        Set(from + (to - from) * progress);
+        Tweened() = from + (to - from) * progress;
         if (progress < 1f || (args["looptype"] as string) == "loop") return;
         Destroy(this);
         Notify("oncomplete");
     }
 
-    Vector3 Value() => kind == "rotate" ? transform.eulerAngles : kind == "move" || kind == "shake" ? transform.position : transform.localScale;
-
-    void Set(Vector3 value)
+    /// <summary>The transform value that this kind of tween moves.</summary>
+    ref Vector3 Tweened()
     {
-        if (kind == "rotate") transform.eulerAngles = value;
-        else if (kind == "move" || kind == "shake") transform.position = value;
-        else transform.localScale = value;
+        if (kind == "rotate") return ref transform.eulerAngles;
+        if (kind == "move" || kind == "shake") return ref transform.position;
+        return ref transform.localScale;
     }
 
     void Notify(string callback)

@@ -6,6 +6,9 @@ public class FlappyTests : GameTest
 {
     FlappyGenerate Game => Find<FlappyGenerate>();
 
+    static string ChildNames(GameObject parent) =>
+        string.Join(",", parent.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.gameObject.name));
+
     [Fact]
     public void AWonRoundLoadsMain()
     {
@@ -15,7 +18,7 @@ public class FlappyTests : GameTest
         Tap("Jump");
         Assert.Equal("Score: 0", Game.scoreLabel.text);
         Engine.Run(1f);
-        Assert.Equal("rocks(Clone)", Find("root").transform.GetComponentsInChildrenNames());
+        Assert.Equal("rocks(Clone)", ChildNames(Find("root")));
 
         FlappyGenerate.IncrementScore();
         Engine.Run(0.1f);
@@ -50,7 +53,7 @@ public class FlappyTests : GameTest
         Globals.SetFlappyScore(10);
         Engine.Run(1f);
 
-        Assert.Equal("rocks2(Clone)", Find("root").transform.GetComponentsInChildrenNames());
+        Assert.Equal("rocks2(Clone)", ChildNames(Find("root")));
     }
 
     [Fact]
@@ -99,8 +102,3 @@ public class FlappyTests : GameTest
     }
 }
 
-static class TransformNames
-{
-    public static string GetComponentsInChildrenNames(this Transform t) =>
-        string.Join(",", t.gameObject.GetComponentsInChildren<Transform>().Skip(1).Select(c => c.gameObject.name));
-}

@@ -58,7 +58,7 @@ public abstract class GameTest : IDisposable
     /// <summary>Sends a tap's message to the scene's active objects, as the start does.</summary>
     protected static void Tap(string message, float seconds = 0.1f)
     {
-        foreach (var g in Engine.Objects.ToArray()) if (g.activeInHierarchy) g.SendMessage(message);
+        Program.Tap(message);
         Engine.Run(seconds);
     }
 }
