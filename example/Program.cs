@@ -46,7 +46,7 @@ public static class Program
     {
         BuildCamera();
         var logo = new GameObject("logo");
-        logo.AddComponent<IntroAnimationController>().angles.AddRange(new[] { new Quaternion(-60, 10, 0, 1), new Quaternion(-80, -10, 0, 1) });
+        logo.AddComponent<IntroAnimationController>().angles.AddRange(new[] { Quaternion.Euler(-60, 10, 0), Quaternion.Euler(-80, -10, 0) });
         logo.AddComponent<LogoMovement>().logo = logo;
 
         var b = new GameObject("IntroButtons").AddComponent<IntroButtons>();

@@ -23,7 +23,7 @@ public class AnalyticsHelper : MonoBehaviour
     /// </summary>
     public static AnalyticsHelper GetInstance()
     {
-        if (instance == null)
+        if ((object)instance == null)
         {
             instance = new AnalyticsHelper();
 

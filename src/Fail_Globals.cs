@@ -214,8 +214,8 @@ public class Globals
     }
 
     /// <summary>
-    /// firstTime stays true only when no save file exists. The Save at the end creates the file, so
-    /// the next launch counts as a returning player.
+    /// firstTime stays true only when no readable save file exists. The Save at the end writes the
+    /// file, so the next launch counts as a returning player.
     /// </summary>
     public static void Load ()
     {
@@ -225,17 +225,22 @@ public class Globals
             // SerializationException.
             bf.Binder = new PlayerDataBinder ();
             FileStream file = File.Open (Application.persistentDataPath + "/gameInfo.dat", FileMode.Open);
-            PlayerData data = (PlayerData)bf.Deserialize (file);
-            file.Close ();
+            try {
+                PlayerData data = (PlayerData)bf.Deserialize (file);
 
-            lifeExtenderTimeLeft = data.lifeExtenderTimeLeft;
-            totalSessions = data.totalSessions;
-            totalGames = data.totalGames;
-            totalWins = data.totalWins;
-            passedLevel5 = data.passedLevel5;
-            passedLevel10 = data.passedLevel10;
-            helpCount = data.helpCount;
-            firstTime = false;
+                lifeExtenderTimeLeft = data.lifeExtenderTimeLeft;
+                totalSessions = data.totalSessions;
+                totalGames = data.totalGames;
+                totalWins = data.totalWins;
+                passedLevel5 = data.passedLevel5;
+                passedLevel10 = data.passedLevel10;
+                helpCount = data.helpCount;
+                firstTime = false;
+            } catch (SerializationException) {
+                // A corrupt, truncated or foreign save is read as none, and the Save below replaces it.
+            } finally {
+                file.Close ();
+            }
         }
 
         // This counts every call, and GetInstance calls Load once per run.

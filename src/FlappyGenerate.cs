@@ -35,6 +35,7 @@ public class FlappyGenerate : MonoBehaviour
 
     void Awake()
     {
+        instance = this;
     }
 
     void OnEnable()

@@ -42,9 +42,9 @@ public class IntroAnimationController : MonoBehaviour {
 			_currentMoveAngle = angles [_currentAngleID];
 
 		Hashtable hash = iTween.Hash(
-			"x", _currentMoveAngle.x,
-			"y", _currentMoveAngle.y,
-			"z", _currentMoveAngle.z,
+			"x", _currentMoveAngle.eulerAngles.x,
+			"y", _currentMoveAngle.eulerAngles.y,
+			"z", _currentMoveAngle.eulerAngles.z,
 			"time", 3f,
 			"delay", 1.5f,
 			"oncomplete", "HandleStandardRotationComplete",

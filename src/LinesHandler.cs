@@ -50,7 +50,14 @@ public class LinesHandler : MonoBehaviour {
 				col.size = new Vector3(0.1f, 0.1f, 0.1f); // choose your own collider size		
 			}			
 		} else if((Application.platform != RuntimePlatform.Android && Input.GetMouseButtonUp(0))){
-			
+			// Releasing the mouse ends the stroke: the trail and its colliders are cleared.
+			lineRenderer.SetVertexCount (0);
+			i = 0;
+			drawingLine = false;
+			foreach (BoxCollider col in gameObject.GetComponents<BoxCollider>())
+			{
+				Destroy(col);
+			}
 		} else if(Input.touchCount > 0) {
 			Touch touch = Input.GetTouch(0);
 			if (touch.phase == TouchPhase.Moved) {
@@ -64,8 +71,7 @@ public class LinesHandler : MonoBehaviour {
 				col.size = new Vector3(0.1f, 0.1f, 0.1f); // choose your own collider size		
 			}
 			else if (touch.phase == TouchPhase.Ended) {
-				// The trail and its colliders are cleared only when a touch ends; the mouse branch
-				// never clears them.
+				// The trail and its colliders are cleared when a touch ends, as when the mouse is released.
 				lineRenderer.SetVertexCount (0);
 				i = 0;
 				BoxCollider[] oldcolliders = gameObject.GetComponents<BoxCollider>();

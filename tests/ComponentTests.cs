@@ -8,22 +8,22 @@ public class ComponentTests : GameTest
     public void TheLogoTurnsThenLoopsThroughItsAngles()
     {
         var logo = new GameObject("logo");
-        logo.AddComponent<IntroAnimationController>().angles.AddRange(new[] { new Quaternion(10, 20, 30, 1), new Quaternion(40, 50, 60, 1) });
+        logo.AddComponent<IntroAnimationController>().angles.AddRange(new[] { Quaternion.Euler(10, 20, 30), Quaternion.Euler(40, 50, 60) });
 
         Engine.Run(0.4f);
         Assert.Equal(new Vector3(0, 0, 0), logo.transform.eulerAngles);
         Engine.Run(3.7f);
         Assert.Equal(new Vector3(-70, 0, 0), logo.transform.eulerAngles);
         Engine.Run(4.6f);
-        Assert.Equal(new Vector3(10, 20, 30), logo.transform.eulerAngles);
+        Assert.Equal("(10.00, 20.00, 30.00)", logo.transform.eulerAngles.ToString());
         Engine.Run(4.6f);
-        Assert.Equal(new Vector3(40, 50, 60), logo.transform.eulerAngles);
+        Assert.Equal("(40.00, 50.00, 60.00)", logo.transform.eulerAngles.ToString());
         Engine.Run(4.6f);
-        Assert.Equal(new Vector3(10, 20, 30), logo.transform.eulerAngles);
+        Assert.Equal("(10.00, 20.00, 30.00)", logo.transform.eulerAngles.ToString());
     }
 
     [Fact]
-    public void ADragDrawsTheTrailAndATouchsEndClearsIt()
+    public void ADragDrawsTheTrailAndItsEndClearsIt()
     {
         Load("Intro", 0.02f);
         var trail = Find("trail");
@@ -41,13 +41,24 @@ public class ComponentTests : GameTest
         Assert.Equal(new Vector3(100, 200, 15), line.GetPosition(1));
         Assert.Equal(new Vector3(0.1f, 0.1f, 0.1f), trail.GetComponents<BoxCollider>().Last().size);
 
+        Input.mouseButton = false;
+        Input.mouseButtonUp = true;
+        Engine.Run(0.02f);
+        Assert.Equal(0, line.positionCount);
+        Assert.Empty(trail.GetComponents<BoxCollider>());
+        Input.mouseButton = true;
+        Input.mouseButtonUp = false;
+        Engine.Run(0.02f);
+        Assert.Equal(1, line.positionCount);
+        Assert.Equal(2, Log.Split('\n').Count(l => l.StartsWith("Lines Down")));
+
         Application.platform = RuntimePlatform.Android;
         Engine.Run(0.02f);
         Input.touches = new[] { new Touch { phase = TouchPhase.Moved, position = new Vector2(5, 6) } };
         Engine.Run(0.02f);
-        Assert.Equal(3, line.positionCount);
-        Assert.Equal(new Vector3(5, 6, 15), line.GetPosition(2));
-        Assert.Equal(3, trail.GetComponents<BoxCollider>().Length);
+        Assert.Equal(2, line.positionCount);
+        Assert.Equal(new Vector3(5, 6, 15), line.GetPosition(1));
+        Assert.Equal(2, trail.GetComponents<BoxCollider>().Length);
 
         Input.touches = new[] { new Touch { phase = TouchPhase.Ended } };
         Engine.Run(0.02f);

@@ -13,6 +13,7 @@ public class FlappyTests : GameTest
     public void AWonRoundLoadsMain()
     {
         Load("Flappy");
+        Assert.Same(Game, FlappyGenerate.GetInstance());
         Assert.Equal("Get 1 Point!\nTap To Start", Game.scoreLabel.text);
 
         Tap("Jump");

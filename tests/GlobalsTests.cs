@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Analytics;
 using UnityEngine;
@@ -43,12 +42,21 @@ public class GlobalsTests : GameTest
     }
 
     [Fact]
-    public void ASaveHoldingAnotherTypeIsRefused()
+    public void ATruncatedSaveOrOneOfAnotherTypeIsReadAsNoneAndReplaced()
     {
-        using (var file = File.Create(Application.persistentDataPath + "/gameInfo.dat"))
+        string path = Application.persistentDataPath + "/gameInfo.dat";
+        Globals.Save();
+        var saved = File.ReadAllBytes(path);
+        using (var file = File.Create(path))
             new BinaryFormatter().Serialize(file, new OtherData());
 
-        Assert.Throws<SerializationException>(() => Globals.Load());
+        Globals.GetInstance();
+        Assert.Equal((true, 1), (Globals.firstTime, Globals.totalSessions));
+
+        File.WriteAllBytes(path, saved[..(saved.Length / 2)]);
+        Globals.Load();
+        Globals.Load();
+        Assert.Equal((false, 3), (Globals.firstTime, Globals.totalSessions));
     }
 
     [Fact]
