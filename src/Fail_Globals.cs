@@ -88,8 +88,7 @@ public class Globals
         // The epoch here is 1970-01-01 08:00 UTC, so results run 28800 s behind Unix time. Stored
         // lifeExtenderTimeLeft values use this same scale, so keep it consistent.
         DateTime centralEuropeanTime = new DateTime(1970, 1, 1, 8, 0, 0, DateTimeKind.Utc);
-        double timestamp = (DateTime.UtcNow - centralEuropeanTime).TotalSeconds;
-        return timestamp;
+        return (DateTime.UtcNow - centralEuropeanTime).TotalSeconds;
     }
 
     /// <summary>

@@ -47,7 +47,7 @@ public class FlappyGenerate : MonoBehaviour
         int lives = Globals.GetLives();
         Debug.Log("Start Lives : " + lives);
 
-        Globals globals = Globals.GetInstance();
+        Globals.GetInstance();
         Globals.flappyScoreNow = 0;
         string tappySplurge = string.Empty;
 
@@ -118,11 +118,11 @@ public class FlappyGenerate : MonoBehaviour
         // Every fifth point spawns rocks2 instead of rocks.
         if (Globals.flappyScoreNow > 0 && Globals.flappyScoreNow%5==0)
         {
-            GameObject obstacle = NGUITools.AddChild(root, rocks2);
+            NGUITools.AddChild(root, rocks2);
         }
         else
         {
-            GameObject obstacle = NGUITools.AddChild(root, rocks);
+            NGUITools.AddChild(root, rocks);
         }
 
     }

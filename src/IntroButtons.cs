@@ -255,7 +255,7 @@ public class IntroButtons : MonoBehaviour
 		// Leaving the screen is blocked while the helper ad is still loading.
 		if (Globals.isFGLLoading) return;
 
-		Globals globals = Globals.GetInstance();
+		Globals.GetInstance();
 		Globals.SetContinueGame(false);
 		Globals.SetContinueGameNext(false);
 		Globals.SetContinueGameHelper(false);
@@ -265,7 +265,7 @@ public class IntroButtons : MonoBehaviour
 
 	public void LoadGame()
 	{
-		Globals globals = Globals.GetInstance();
+		Globals.GetInstance();
 		Globals.SetContinueGame(false);
 		Globals.SetContinueGameHelper(false);
 		LoadMainGame();
