@@ -87,8 +87,8 @@ public class Globals
     {
         // The epoch here is 1970-01-01 08:00 UTC, so results run 28800 s behind Unix time. Stored
         // lifeExtenderTimeLeft values use this same scale, so keep it consistent.
-        DateTime centralEuropeanTime = new DateTime(1970, 1, 1, 8, 0, 0, DateTimeKind.Utc);
-        return (DateTime.UtcNow - centralEuropeanTime).TotalSeconds;
+        DateTime epoch = new DateTime(1970, 1, 1, 8, 0, 0, DateTimeKind.Utc);
+        return (DateTime.UtcNow - epoch).TotalSeconds;
     }
 
     /// <summary>

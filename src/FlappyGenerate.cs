@@ -49,14 +49,14 @@ public class FlappyGenerate : MonoBehaviour
 
         Globals.GetInstance();
         Globals.flappyScoreNow = 0;
-        string tappySplurge = string.Empty;
+        string pluralSuffix = string.Empty;
 
         if (Globals.GetFlappyScore() > 1)
-            tappySplurge = "s";
+            pluralSuffix = "s";
 
         dead = false;
         won = false;
-        scoreLabel.text = "Get " + Globals.GetFlappyScore() + " Point" + tappySplurge + "!\nTap To Start";
+        scoreLabel.text = "Get " + Globals.GetFlappyScore() + " Point" + pluralSuffix + "!\nTap To Start";
         lifeExtActive = Globals.lifeExtenderTimeLeft - Globals.GetRealTime() >= 0;
 
         // Hearts are hidden from life1 up: 1 life hides life1 and life2, 2 lives hide life1.

@@ -10,7 +10,7 @@ public class LinesHandler : MonoBehaviour {
 	public Color c1 = Color.yellow;
 	public Color c2 = Color.red;
 	
-	private int i = 0;
+	private int vertexCount = 0;
 	private bool drawingLine;	
 	
 	void Start () {
@@ -39,10 +39,10 @@ public class LinesHandler : MonoBehaviour {
 					drawingLine = true;
 					Debug.Log("Lines Down" + Input.mousePosition.x + " , " + Input.mousePosition.y);		
 				}
-				lineRenderer.SetVertexCount (++i);
+				lineRenderer.SetVertexCount (++vertexCount);
 				// Points are projected 15 units in front of the main camera.
 				var screenPoint = new Vector3 (Input.mousePosition.x, Input.mousePosition.y, 15.0f);
-				lineRenderer.SetPosition (i - 1, Camera.main.ScreenToWorldPoint(screenPoint));
+				lineRenderer.SetPosition (vertexCount - 1, Camera.main.ScreenToWorldPoint(screenPoint));
 				// Each point adds another collider placed at the object's own position, so they
 				// pile up while drawing.
 				var col = gameObject.AddComponent<BoxCollider>();
@@ -52,7 +52,7 @@ public class LinesHandler : MonoBehaviour {
 		} else if((Application.platform != RuntimePlatform.Android && Input.GetMouseButtonUp(0))){
 			// Releasing the mouse ends the stroke: the trail and its colliders are cleared.
 			lineRenderer.SetVertexCount (0);
-			i = 0;
+			vertexCount = 0;
 			drawingLine = false;
 			foreach (BoxCollider col in gameObject.GetComponents<BoxCollider>())
 			{
@@ -61,11 +61,11 @@ public class LinesHandler : MonoBehaviour {
 		} else if(Input.touchCount > 0) {
 			Touch touch = Input.GetTouch(0);
 			if (touch.phase == TouchPhase.Moved) {
-				lineRenderer.SetVertexCount (++i);
+				lineRenderer.SetVertexCount (++vertexCount);
 				// Uses mousePosition rather than touch.position; this relies on Unity mirroring
 				// the first touch to the mouse position.
 				var screenPoint = new Vector3 (Input.mousePosition.x, Input.mousePosition.y, 15.0f);
-				lineRenderer.SetPosition (i - 1, Camera.main.ScreenToWorldPoint(screenPoint));
+				lineRenderer.SetPosition (vertexCount - 1, Camera.main.ScreenToWorldPoint(screenPoint));
 				var col = gameObject.AddComponent<BoxCollider>();
 				col.transform.position = lineRenderer.transform.position;
 				col.size = new Vector3(0.1f, 0.1f, 0.1f); // choose your own collider size		
@@ -73,7 +73,7 @@ public class LinesHandler : MonoBehaviour {
 			else if (touch.phase == TouchPhase.Ended) {
 				// The trail and its colliders are cleared when a touch ends, as when the mouse is released.
 				lineRenderer.SetVertexCount (0);
-				i = 0;
+				vertexCount = 0;
 				BoxCollider[] oldcolliders = gameObject.GetComponents<BoxCollider>();
 				foreach (BoxCollider col in oldcolliders) 
 				{
