@@ -9,7 +9,7 @@ public class AspectRatio
     /// </summary>
     public static Vector2 GetAspectRatio(int x, int y)
     {
-        float decimalAspect = (float)x / (float)y;
+        float decimalAspect = (float)x / y;
 
         int y2 = 0;
 
@@ -36,7 +36,7 @@ public class AspectRatio
 
     public static Vector2 GetAspectRatio(int x, int y, bool debug)
     {
-        float decimalAspect = (float)x / (float)y;
+        float decimalAspect = (float)x / y;
 
         int y2 = 0;
 
